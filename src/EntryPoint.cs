@@ -59,8 +59,8 @@ namespace Plugin
             Log.Logger = new LoggerConfiguration()
             .Enrich.WithProperty("ProjectName", "iiko-mts-premium")
             .Enrich.WithProperty("SourceName", "plugin")
-            .Enrich.WithProperty("ReleaseVersion", "0.3.5")
-            .Enrich.WithProperty("ReleaseType", "dev")
+            .Enrich.WithProperty("ReleaseVersion", version)
+            .Enrich.WithProperty("ReleaseType", envName)
             .WriteTo.Sentry(item =>
             {
                 // See: https://docs.sentry.io/platforms/dotnet/guides/serilog/configuration/options/
@@ -76,8 +76,8 @@ namespace Plugin
                 item.MinimumEventLevel = LogEventLevel.Warning;
                 item.DefaultTags.Add("ProjectName", "iiko-mts-premium");
                 item.DefaultTags.Add("SourceName", "plugin");
-                item.DefaultTags.Add("ReleaseVersion", "0.3.5");
-                item.DefaultTags.Add("ReleaseType", "dev");
+                item.DefaultTags.Add("ReleaseVersion", version);
+                item.DefaultTags.Add("ReleaseType", envName);
                 AddIikoTags(item);
             })
             .WriteTo.IikoSink()
